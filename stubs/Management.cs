@@ -41,7 +41,9 @@ namespace System.Management
             {
                 string[] Fields = Line.Split(' ');
                 if (Fields[0] != WmiClass)
+                {
                     continue;
+                }
                 ManagementObject WmiObject = new ManagementObject();
                 if (WmiClass == "ProcessorPerformance")
                 {
@@ -64,7 +66,9 @@ namespace System.Management
                 Found.Add(WmiObject);
             }
             if (Found.Count == 0)
+            {
                 throw new ManagementException("Not supported");
+            }
             return Found;
         }
     }
